@@ -119,7 +119,7 @@ public class cardSelection : MonoBehaviour {
 		Destroy(this);
 	}
 	
-	public IEnumerator Main () {
+	public IEnumerator Start () {
 		while (true) {
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		

@@ -225,16 +225,11 @@ public class MonoBehaviour : Component {
 
 	public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)GetType().GetMethod(methodName).Invoke(this, null));
 
-	// Start, then Main, in the first frame after the behaviour joins the scene.
+	// Start, in the first frame after the behaviour joins the scene.
 	internal IEnumerator Begin() {
-		Call("Start");
-		Call("Main");
-		yield break;
-	}
-
-	void Call(string methodName) {
-		if (GetType().GetMethod(methodName)?.Invoke(this, null) is IEnumerator routine)
+		if (GetType().GetMethod("Start")?.Invoke(this, null) is IEnumerator routine)
 			StartCoroutine(routine);
+		yield break;
 	}
 }
 
