@@ -7,26 +7,26 @@ public class cardGenerator : MonoBehaviour {
 	/// in steps of 1.2, so spacing is 1.2 both ways.
 	/// </summary>
 	public UnityScript.Lang.Array cardLocations = new UnityScript.Lang.Array(new object[] {
-											new Vector3(1.8f * -1, 0, 0),
-											new Vector3(0.6f * -1, 0, 0),
+											new Vector3(-1.8f, 0, 0),
+											new Vector3(-0.6f, 0, 0),
 											new Vector3(0.6f, 0, 0),
 											new Vector3(1.8f, 0, 0),
-											new Vector3(1.8f * -1, 0, 1.2f * -1),
-											new Vector3(0.6f * -1, 0, 1.2f * -1),
-											new Vector3(0.6f, 0, 1.2f * -1),
-											new Vector3(1.8f, 0, 1.2f * -1),
-											new Vector3(1.8f * -1, 0, 2.4f * -1),
-											new Vector3(0.6f * -1, 0, 2.4f * -1),
-											new Vector3(0.6f, 0, 2.4f * -1),
-											new Vector3(1.8f, 0, 2.4f * -1),
-											new Vector3(1.8f * -1, 0, 3.6f * -1),
-											new Vector3(0.6f * -1, 0, 3.6f * -1),
-											new Vector3(0.6f, 0, 3.6f * -1),
-											new Vector3(1.8f, 0, 3.6f * -1),
-											new Vector3(1.8f * -1, 0, 4.8f * -1),
-											new Vector3(0.6f * -1, 0, 4.8f * -1),
-											new Vector3(0.6f, 0, 4.8f * -1),
-											new Vector3(1.8f, 0, 4.8f * -1)});
+											new Vector3(-1.8f, 0, -1.2f),
+											new Vector3(-0.6f, 0, -1.2f),
+											new Vector3(0.6f, 0, -1.2f),
+											new Vector3(1.8f, 0, -1.2f),
+											new Vector3(-1.8f, 0, -2.4f),
+											new Vector3(-0.6f, 0, -2.4f),
+											new Vector3(0.6f, 0, -2.4f),
+											new Vector3(1.8f, 0, -2.4f),
+											new Vector3(-1.8f, 0, -3.6f),
+											new Vector3(-0.6f, 0, -3.6f),
+											new Vector3(0.6f, 0, -3.6f),
+											new Vector3(1.8f, 0, -3.6f),
+											new Vector3(-1.8f, 0, -4.8f),
+											new Vector3(-0.6f, 0, -4.8f),
+											new Vector3(0.6f, 0, -4.8f),
+											new Vector3(1.8f, 0, -4.8f)});
 	
 	public GameObject allCards;
 	public GameObject parentObject;
@@ -57,7 +57,7 @@ public class cardGenerator : MonoBehaviour {
             GameObject card = (GameObject)Instantiate((Object)uniqueCard[j/2], new Vector3 (0,0,0), Quaternion.identity);
 			// The shadow sits 0.05 below the card inside the same parent, so moving the parent
 			// moves both.
-			GameObject shadow = (GameObject)Instantiate(shadowPlane, new Vector3 (0, 0.05f * -1, 0), Quaternion.identity);
+			GameObject shadow = (GameObject)Instantiate(shadowPlane, new Vector3 (0, -0.05f, 0), Quaternion.identity);
 			GameObject thisCard = (GameObject)Instantiate(parentObject, new Vector3 (0,0,0), Quaternion.identity);
 			
 			card.transform.parent = thisCard.transform;
