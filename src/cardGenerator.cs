@@ -69,7 +69,4 @@ public class cardGenerator : MonoBehaviour {
 		// using them.
 		Destroy(allCards, 0.1f);
 	}
-    public void Main () {
-
-    }
 }

@@ -30,7 +30,4 @@ public class cardReveal : MonoBehaviour {
 		yield return new WaitForSeconds(animation["hide"].length / 1.2f);
 		thisShadowPlane.renderer.enabled = true;
 	}
-    public void Main () {
-
-    }
 }
